@@ -166,8 +166,8 @@ public partial class ListView : IDisposable
         int one_index = filename.Length;
         if(one_index >= 2)
         {
-            cliext.FileListIterator found = file_list.find(filename[one_index - 1]);
-            cliext.FileListIterator iter_end = default(cliext.FileListIterator);
+            cliext.impl.FileTreeIterator found = file_list.find(filename[one_index - 1]);
+            cliext.impl.FileTreeIterator iter_end = default(cliext.impl.FileTreeIterator);
             // A map iterator whose node is the head sentinel is the end position. If find returns
             // it, no entry for this extension exists yet.
             iter_end._Mynode = file_list._Myhead;
@@ -180,7 +180,7 @@ public partial class ListView : IDisposable
                 cliext.FileItemList item_list = new cliext.FileItemList();
                 new_file_list.m_hItemList = item_list;
                 item_list.insert_n(item_list._Mysize, 1, item);
-                GenericPair<cliext.FileListIterator, bool> inserted = default(GenericPair<cliext.FileListIterator, bool>);
+                GenericPair<cliext.impl.FileTreeIterator, bool> inserted = default(GenericPair<cliext.impl.FileTreeIterator, bool>);
                 ((cliext.impl.FileMapPairs)file_list).insert(ref inserted,
                     cliext.impl.FileMap.make_value(filename[filename.Length - 1],
                         new_file_list));
@@ -426,6 +426,11 @@ public partial class ListView : IDisposable
         }
 
         m_hParent.GetCommentListView().Items.Clear();
+        // The comments shown are the ones Search filters: a load that did not fill the stored
+        // list hands its own here, and it takes the stored list's place.
+        cliext.FileItemList comment_list = m_hParent.m_hCommentListView.m_CommentList;
+        if(commentlist != comment_list)
+            comment_list.erase_n(0, comment_list._Mysize);
         if(commentlist != null)
         {
             cliext.ListViewItemIterator iter_end = commentlist.end();
@@ -444,6 +449,8 @@ public partial class ListView : IDisposable
                 }
 
                 m_hParent.GetCommentListView().Items.Add(ex);
+                if(commentlist != comment_list)
+                    comment_list.insert_n(comment_list._Mysize, 1, ex);
             }
         }
     }

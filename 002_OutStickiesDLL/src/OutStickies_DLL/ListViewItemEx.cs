@@ -35,7 +35,7 @@ namespace OutStickies_DLL
 
 		private unsafe _ITEMIDLIST* m_pIdList;
 
-		private readonly FileItemList m_Comments;
+		private readonly FileItemList m_Comments = new FileItemList();
 
 		private string m_hFileName;
 
@@ -224,6 +224,20 @@ namespace OutStickies_DLL
 			Rectangle bounds2 = this.Bounds;
 			// Marker area sits 50 pixels right of the item's left edge, fixed at 80 by 48.
 			return new RectangleF((float)(bounds2.Left + 50), (float)bounds.Top, 80f, 48f);
+		}
+
+		public ListViewItemEx GetComment(int i)
+		{
+			return this.m_Comments.at(i);
+		}
+
+		/// <summary>
+		/// The comment file of this item's folder, as a new string that the caller frees with
+		/// Marshal.FreeHGlobal.
+		/// </summary>
+		public unsafe char* CreateSavePath()
+		{
+			return (char*)Marshal.StringToHGlobalUni(System.IO.Path.Combine(this.m_hFilePath, OutStickiesXML.SAVE_FILE_NAME)).ToPointer();
 		}
 
 		public int CommentCount()

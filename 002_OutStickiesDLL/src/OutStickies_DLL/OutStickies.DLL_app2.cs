@@ -23,9 +23,9 @@ namespace OutStickies_DLL
         CommentOption m_hCommentOption;
         Error m_hError;
 
-        delegate IntPtr GetHWNDDelegate(ListView hListView);
-        delegate void RefreshListViewDelegate(ListView hListView);
-        delegate void SetNodeDelegate(ListView hListView, FileItemList item_vec);
+        delegate IntPtr GetHWNDDelegate(System.Windows.Forms.ListView hListView);
+        delegate void RefreshListViewDelegate(System.Windows.Forms.ListView hListView);
+        delegate void SetNodeDelegate(System.Windows.Forms.ListView hListView, FileItemList item_vec);
 
         /// <summary>
         /// Nested finally blocks make each of the three containers get disposed even if an earlier
@@ -163,7 +163,7 @@ namespace OutStickies_DLL
             return true;
         }
 
-        private void SetHeader(ListView hListview)
+        private void SetHeader(System.Windows.Forms.ListView hListview)
         {
             ColumnHeader hHeader = new ColumnHeader();
             hHeader.Text = "名前";
@@ -171,12 +171,12 @@ namespace OutStickies_DLL
             hListview.Columns.Add(hHeader);
         }
 
-        private static IntPtr GetHWND(ListView hListView)
+        private static IntPtr GetHWND(System.Windows.Forms.ListView hListView)
         {
             return hListView.Handle;
         }
 
-        private static void RefreshListView(ListView hListView)
+        private static void RefreshListView(System.Windows.Forms.ListView hListView)
         {
             hListView.Refresh();
         }
@@ -185,7 +185,7 @@ namespace OutStickies_DLL
         /// Runs on the UI thread; it disposes item_vec itself, so callers must not use the list
         /// afterwards.
         /// </summary>
-        private static void SetNode(ListView hListView, FileItemList item_vec)
+        private static void SetNode(System.Windows.Forms.ListView hListView, FileItemList item_vec)
         {
             try
             {

@@ -77,6 +77,15 @@ namespace OutStickies_DLL
 			return m_pIdListAll;
 		}
 
+		/// <summary>
+		/// The comment file of this node's folder, as a new string that the caller frees with
+		/// Marshal.FreeHGlobal.
+		/// </summary>
+		public unsafe char* CreateSavePath()
+		{
+			return (char*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(System.IO.Path.Combine(m_hFilePath, OutStickiesXML_DLL.OutStickiesXML.SAVE_FILE_NAME)).ToPointer();
+		}
+
 		public unsafe bool Rename(System.String text, _ITEMIDLIST* pIdListAll, _ITEMIDLIST* pIdList)
 		{
 			// Children are dropped and replaced with one placeholder so the node can be expanded
