@@ -331,6 +331,7 @@ namespace OutStickies_DLL
             // The overlay index goes in bits 8 and up of the draw style, next to the transparency
             // flag.
             NativeMethods.ImageList_Draw(hImageList, itemex.ImageIndex, hdc2, rc.Left, rc.Top, (uint)(itemex.overlayIndex << 8 | NativeMethods.ILD_TRANSPARENT));
+            e.Graphics.ReleaseHdc(hdc2);
         }
 
         // ダブルクリック処理
