@@ -20,7 +20,7 @@ namespace OutStickies.Tests
         public readonly System.Windows.Forms.TreeView Tree = new System.Windows.Forms.TreeView();
         public readonly TestListView Files = new TestListView();
         public readonly TextBox FolderName = new TextBox();
-        public readonly System.Windows.Forms.ListView Comments = new System.Windows.Forms.ListView { View = View.Details };
+        public readonly TestCommentList Comments = new TestCommentList { View = View.Details };
         public readonly List<string> Errors = new List<string>();
         private int m_Loads;
 
@@ -146,5 +146,13 @@ namespace OutStickies.Tests
         public void Open(ListViewItem item) { item.Selected = true; OnMouseDoubleClick(new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0)); }
         public void Press(MouseButtons button, int x, int y) { OnMouseDown(new MouseEventArgs(button, 1, x, y, 0)); OnMouseUp(new MouseEventArgs(button, 1, x, y, 0)); }
         public void Hover(int x, int y) { OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, x, y, 0)); }
+    }
+
+    /// <summary>
+    /// The comment list, with the double-click that a user's action raises.
+    /// </summary>
+    internal sealed class TestCommentList : System.Windows.Forms.ListView
+    {
+        public void Open(ListViewItem row) { row.Selected = true; OnDoubleClick(EventArgs.Empty); }
     }
 }
