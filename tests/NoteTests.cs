@@ -1,0 +1,113 @@
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using OutStickies_DLL;
+using Xunit;
+
+namespace OutStickies.Tests
+{
+    public class NoteTests
+    {
+        [Fact]
+        public void NotesShowTheirTooltipsAndSelectionMarksTheirComments()
+        {
+            using (Browser browser = new Browser("a.txt", "b.txt"))
+            {
+                Browser.WriteComments(browser.Root, ("a.txt", "one", "x"), ("a.txt", "two", "x"), ("a.txt", "three", "x"),
+                    ("a.txt", "four", "x"), ("a.txt", "five", "x"), ("b.txt", "lone", "x"));
+                browser.Open(browser.RootNode);
+                CommentOption option = browser.Filer.m_hCommentOption;
+                CommentListToolTip list = browser.OwnedForms.OfType<CommentListToolTip>().Single();
+                CommentToolTip tip = list.OwnedForms.OfType<CommentToolTip>().Single();
+                ListViewItemEx a = browser.Item("a.txt");
+                Point first = Point.Truncate(a.GetCommentRect().Location + new Size(2, 2));
+                Assert.Equal(LISTVIEW_OPTION.COMMENTICON, browser.Files.m_ListViewOption);
+                Assert.True(browser.Files.OwnerDraw);
+
+                browser.Files.Hover(first.X, first.Y);
+                Browser.WaitFor(() => tip.Visible);
+                Assert.Equal(0, tip.GetCommentIndex());
+                browser.Files.Hover(first.X, first.Y + 40);
+                Assert.False(tip.Visible);
+
+                option.SetCommentView(COMMENTVIEW_OPTION.NUMBER);
+                browser.Files.Press(MouseButtons.Left, first.X, first.Y);
+                Browser.WaitFor(() => list.Visible);
+                browser.Files.Press(MouseButtons.Left, first.X, first.Y);
+                Assert.False(list.Visible);
+
+                // The "..." sits right under the first note.
+                option.SetCommentView(COMMENTVIEW_OPTION.OMIT);
+                browser.Files.Press(MouseButtons.Left, first.X, first.Y + 16);
+                Browser.WaitFor(() => list.Visible);
+
+                a.Selected = true;
+                Assert.All(Enumerable.Range(0, 5), i => Assert.Equal(Color.LightGreen, a.GetComment(i).BackColor));
+                a.Selected = false;
+                Assert.All(Enumerable.Range(0, 5), i => Assert.Equal(browser.Comments.BackColor, a.GetComment(i).BackColor));
+
+                browser.Filer.m_hListView.ChangeListViewOption(LISTVIEW_OPTION.DETAILS);
+                Assert.Equal(View.Details, browser.Files.View);
+                Assert.False(browser.Files.OwnerDraw);
+            }
+        }
+
+        private static ListViewItemEx File(int comments)
+        {
+            ListViewItemEx file = new ListViewItemEx();
+            for (int i = 0; i < comments; i++)
+                file.AddComment(new ListViewItemEx { Text = "c" + i });
+            return file;
+        }
+
+        private static CommentOption Option(COMMENTVIEW_OPTION view)
+        {
+            CommentOption option = new CommentOption();
+            option.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+            option.SetCommentView(view);
+            return option;
+        }
+
+        /// <summary>
+        /// The note under the point, and where the tooltip for it goes, in a comment area at (100, 200).
+        /// </summary>
+        private static (string, Point) Hit(ListViewItemEx file, COMMENTVIEW_OPTION view, int x, int y)
+        {
+            RectangleF area = new RectangleF(100, 200, 80, 48);
+            CommentOption option = Option(view);
+            ListViewItemEx comment = CommentGraphic.GetComment(new Point(x, y), file, option, area);
+            return (comment == null ? null : comment.Text, CommentGraphic.GetCommentPoint(new Point(x, y), file, option, area));
+        }
+
+        [Fact]
+        public void NotesAreStaggeredDownAndAcrossTheCommentArea()
+        {
+            Assert.Equal(new RectangleF(0, 0, 64, 16), File(4).GetCommentRect(0));
+            Assert.Equal(new RectangleF(8, 20, 64, 16), File(4).GetCommentRect(2));
+            Assert.Equal(new RectangleF(8, 32, 64, 16), File(2).GetCommentRect(1));
+            Assert.Equal(default(RectangleF), File(4).GetCommentRect(4));
+            Assert.Equal(default(RectangleF), File(4).GetCommentRect(-1));
+        }
+
+        [Fact]
+        public void InTheListViewTheLowestNoteUnderThePointIsHit()
+        {
+            ListViewItemEx file = File(4);
+            Assert.Equal(("c0", new Point(100, 200)), Hit(file, COMMENTVIEW_OPTION.LIST, 110, 210));
+            Assert.Equal(("c3", new Point(112, 230)), Hit(file, COMMENTVIEW_OPTION.LIST, 175, 245));
+            Assert.Equal(((string)null, Point.Empty), Hit(file, COMMENTVIEW_OPTION.LIST, 176, 245));
+            Assert.Equal(((string)null, Point.Empty), Hit(file, COMMENTVIEW_OPTION.NUMBER, 110, 210));
+        }
+
+        [Fact]
+        public void InTheOmitViewOnlyTheFirstNoteAndTheLastAtTheBottomRightAreHit()
+        {
+            ListViewItemEx file = File(5);
+            Assert.Equal(("c0", new Point(100, 200)), Hit(file, COMMENTVIEW_OPTION.OMIT, 101, 201));
+            Assert.Equal(("c4", new Point(116, 232)), Hit(file, COMMENTVIEW_OPTION.OMIT, 179, 247));
+            Assert.Equal(((string)null, Point.Empty), Hit(file, COMMENTVIEW_OPTION.OMIT, 107, 217));
+            Assert.Equal(("c2", new Point(110, 232)), Hit(File(3), COMMENTVIEW_OPTION.OMIT, 117, 233));
+        }
+    }
+}
