@@ -9,6 +9,15 @@ namespace OutStickies.Tests
 {
     public class NoteTests
     {
+        /// <summary>
+        /// Lets a tooltip's growing animation run to its end.
+        /// </summary>
+        private static void Settle()
+        {
+            System.DateTime end = System.DateTime.Now.AddMilliseconds(400);
+            Browser.WaitFor(() => System.DateTime.Now > end);
+        }
+
         [Fact]
         public void NotesShowTheirTooltipsAndSelectionMarksTheirComments()
         {
@@ -27,6 +36,7 @@ namespace OutStickies.Tests
 
                 browser.Files.Hover(first.X, first.Y);
                 Browser.WaitFor(() => tip.Visible);
+                Settle();
                 Assert.Equal(0, tip.GetCommentIndex());
                 browser.Files.Hover(first.X, first.Y + 40);
                 Assert.False(tip.Visible);
@@ -34,6 +44,7 @@ namespace OutStickies.Tests
                 option.SetCommentView(COMMENTVIEW_OPTION.NUMBER);
                 browser.Files.Press(MouseButtons.Left, first.X, first.Y);
                 Browser.WaitFor(() => list.Visible);
+                Settle();
                 browser.Files.Press(MouseButtons.Left, first.X, first.Y);
                 Assert.False(list.Visible);
 
@@ -41,6 +52,7 @@ namespace OutStickies.Tests
                 option.SetCommentView(COMMENTVIEW_OPTION.OMIT);
                 browser.Files.Press(MouseButtons.Left, first.X, first.Y + 16);
                 Browser.WaitFor(() => list.Visible);
+                Settle();
 
                 a.Selected = true;
                 Assert.All(Enumerable.Range(0, 5), i => Assert.Equal(Color.LightGreen, a.GetComment(i).BackColor));
