@@ -11,7 +11,7 @@ namespace OutStickies_DLL
     public partial class CommentOption : IDisposable
     {
         /// <summary>
-        /// Raised with the changed options object as sender; no shown method raises it.
+        /// Raised by Save, with the changed options object as sender.
         /// </summary>
         public delegate void ChangeOptions(CommentOption sender);
         public event ChangeOptions ChangeEvent;
