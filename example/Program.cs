@@ -16,7 +16,13 @@ namespace Example
             Size = new Size(1000, 700);
             TextBox folderName = new TextBox { Dock = DockStyle.Top, ReadOnly = true };
             System.Windows.Forms.TreeView tree = new System.Windows.Forms.TreeView { Dock = DockStyle.Left, Width = 200 };
-            ListViewEx files = new ListViewEx { Dock = DockStyle.Fill };
+            // The library draws each name below a 53-pixel icon band and sizes the cells through
+            // native messages, which Mono's list view ignores; a large-image list as tall as that
+            // band makes its cells tall enough. On Windows the library's own image list replaces it.
+            ListViewEx files = new ListViewEx
+            {
+                Dock = DockStyle.Fill, LargeImageList = new ImageList { ImageSize = new Size(53, 53) }
+            };
             System.Windows.Forms.ListView comments = new System.Windows.Forms.ListView
             {
                 Dock = DockStyle.Bottom, Height = 160, View = View.Details, FullRowSelect = true
