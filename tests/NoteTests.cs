@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using OutStickies_DLL;
 using Xunit;
@@ -59,9 +60,47 @@ namespace OutStickies.Tests
                 a.Selected = false;
                 Assert.All(Enumerable.Range(0, 5), i => Assert.Equal(browser.Comments.BackColor, a.GetComment(i).BackColor));
 
+                // Choosing the comment-icon view again must not leave its handlers on in another view.
+                browser.Filer.m_hListView.ChangeListViewOption(LISTVIEW_OPTION.COMMENTICON);
+                browser.Filer.m_hListView.ChangeListViewOption(LISTVIEW_OPTION.LARGEICON);
+                browser.Files.Hover(first.X, first.Y);
+                Assert.Equal(-1, tip.GetCommentIndex());
                 browser.Filer.m_hListView.ChangeListViewOption(LISTVIEW_OPTION.DETAILS);
                 Assert.Equal(View.Details, browser.Files.View);
                 Assert.False(browser.Files.OwnerDraw);
+            }
+        }
+
+        [Fact]
+        public void TheCommentListScrollsByRowsOfTwoAndPutsANotesTooltipOnItsCell()
+        {
+            using (Browser browser = new Browser("a.txt"))
+            {
+                Browser.WriteComments(browser.Root, Enumerable.Range(0, 10).Select(i => ("a.txt", "c" + i, "x")).ToArray());
+                browser.Open(browser.RootNode);
+                browser.Filer.m_hCommentOption.SetCommentView(COMMENTVIEW_OPTION.NUMBER);
+                CommentListToolTip list = browser.OwnedForms.OfType<CommentListToolTip>().Single();
+                CommentToolTip tip = list.OwnedForms.OfType<CommentToolTip>().Single();
+                VScrollBar bar = list.Controls.OfType<VScrollBar>().Single();
+                Point first = Point.Truncate(browser.Item("a.txt").GetCommentRect().Location + new Size(2, 2));
+                // Hidden while it still grows: the rest of the animation must not draw it.
+                browser.Files.Press(MouseButtons.Left, first.X, first.Y);
+                Browser.WaitFor(() => list.Visible);
+                browser.Files.Press(MouseButtons.Left, first.X, first.Y);
+                Settle();
+
+                browser.Files.Press(MouseButtons.Left, first.X, first.Y);
+                Browser.WaitFor(() => list.Visible);
+                Settle();
+                // Five rows, four shown: one row to scroll.
+                Assert.Equal(1, bar.Maximum);
+                bar.Value = 1;
+                typeof(Control).GetMethod("OnMouseMove", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(list, new object[] { new MouseEventArgs(MouseButtons.None, 0, 30, 30, 0) });
+                Assert.Equal(2, tip.GetCommentIndex());
+                Assert.Equal(list.PointToScreen(new Point(20, 16)), tip.Location);
+                Browser.WaitFor(() => tip.Visible);
+                Settle();
             }
         }
 

@@ -124,11 +124,11 @@ namespace OutStickies_DLL
 			this.m_hFile = ex;
 			this.m_hVScrollBar.Value = 0;
 			int maximum;
-			// Maximum is CommentCount minus 4, never below 0; with 10 comments, values run from 0
-			// to 6.
-			if (this.m_hFile.CommentCount() - 4 > 0)
+			// Maximum is the rows of two notes minus the 4 shown, never below 0; with 10 comments,
+			// 5 rows, values run from 0 to 1.
+			if ((this.m_hFile.CommentCount() + 1) / 2 - 4 > 0)
 			{
-				maximum = this.m_hFile.CommentCount() - 4;
+				maximum = (this.m_hFile.CommentCount() + 1) / 2 - 4;
 			}
 			else
 			{
@@ -144,10 +144,12 @@ namespace OutStickies_DLL
 
 		public new void Hide()
 		{
-			// Cleared before hiding; the handlers below read m_hFile without a null check.
+			// Cleared before hiding; the handlers below read m_hFile without a null check, so both
+			// timers stop here.
 			this.m_hFile = null;
 			base.Hide();
 			this.timer.Stop();
+			this.animationtimer.Stop();
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
@@ -183,8 +185,8 @@ namespace OutStickies_DLL
 			{
 				ListViewItemEx comment = this.m_hFile.GetComment(num2);
 				// Same cell layout as Draw: columns are 190 pixels apart starting at x 20, rows 96
-				// apart starting at y 16.
-				Point point = new Point((int)(((double)m_CommentSize.Width + 20.0) * (double)((float)(num2 % 2)) + 20.0), (int)(((double)m_CommentSize.Height + 16.0) * (double)((float)(num2 / 2)) + 16.0));
+				// apart starting at y 16, counted from the first row shown.
+				Point point = new Point((int)(((double)m_CommentSize.Width + 20.0) * (double)((float)(num2 % 2)) + 20.0), (int)(((double)m_CommentSize.Height + 16.0) * (double)((float)(num2 / 2 - this.m_hVScrollBar.Value)) + 16.0));
 				Point point2 = base.PointToScreen(point);
 				this.m_hParent.m_hCommentGraphic.ShowToolTip(comment, point2, m_CommentSize);
 			}

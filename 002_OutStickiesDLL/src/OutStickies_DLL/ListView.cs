@@ -44,7 +44,11 @@ public partial class ListView : IDisposable
 
     private void AbortThread() {
         if(m_hThread != null && m_hThread.ThreadState != System.Threading.ThreadState.Stopped)
+        {
+            // Waits for the worker to end, as it writes to the lists that the caller clears next.
             m_hThread.Abort();
+            m_hThread.Join();
+        }
     }
 
     private void AbortThread_() {
@@ -467,6 +471,9 @@ public partial class ListView : IDisposable
             UIntPtr.Zero,
             new IntPtr(COMMENT_ICON_SPACING));
         hOSView.m_hListView.OwnerDraw = true;
+        // Taken off first, so choosing this mode again attaches each handler once.
+        hOSView.m_hListView.MouseMove -= new MouseEventHandler(ListView_MouseMove);
+        hOSView.m_hListView.MouseDown -= new MouseEventHandler(ListView_MouseDown);
         hOSView.m_hListView.MouseMove += new MouseEventHandler(ListView_MouseMove);
         hOSView.m_hListView.MouseDown += new MouseEventHandler(ListView_MouseDown);
     }

@@ -227,11 +227,12 @@ namespace OutStickies_DLL
         {
             m_hListView.Items.Clear(); // 削除
 
-            // A running load is aborted first, since two workers would fill the same m_FileList
-            // and list view at once.
+            // A running load is aborted, and waited for, first, since two workers would fill the
+            // same m_FileList and list view at once.
             if (m_hThread!= null && m_hThread.ThreadState != System.Threading.ThreadState.Stopped)
             {
                 m_hThread.Abort();
+                m_hThread.Join();
             }
             m_hThread = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(ChangeFolder_MTfunc));
 
