@@ -122,7 +122,7 @@ namespace OutStickies_DLL
 
                         CommentGraphic.DrawComment( hGraphics, hOption.GetDefaultCommentBrush(), rc );
 
-                        // StringFormat and Font created here are not disposed in this method.
+                        // StringFormat and Font created here are disposed once the "..." is drawn.
                         StringFormat hStringFormat = new StringFormat();
                         hStringFormat.Alignment = StringAlignment.Center;
                         hStringFormat.LineAlignment = StringAlignment.Center;
@@ -142,6 +142,8 @@ namespace OutStickies_DLL
                                       , rcLine.Height );
 
                         hGraphics.DrawString( "...", hFont, Brushes.Black, rc2, hStringFormat );
+                        hFont.Dispose();
+                        hStringFormat.Dispose();
 
                         rcLine = hFile.GetCommentRect( hFile.CommentCount() - 1 );
 
@@ -198,6 +200,7 @@ namespace OutStickies_DLL
                             , rcLine.Height );
 
                         hGraphics.DrawString( hFile.CommentCount().ToString(), hFile.Font, Brushes.Black, rc2, hStringFormat );
+                        hStringFormat.Dispose();
                     }
                     break;
 

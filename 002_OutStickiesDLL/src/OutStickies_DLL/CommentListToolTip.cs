@@ -212,6 +212,7 @@ namespace OutStickies_DLL
 			}
 			base.Show();
 			this.Draw();
+			graphics.Dispose();
 			this.animationtimer.Stop();
 			this.animationtimer.Interval = 10;
 			this.animationtimer.Start();
@@ -237,7 +238,7 @@ namespace OutStickies_DLL
 			{
 				this.animationtimer.Stop();
 			}
-			Graphics.FromHwnd(base.Handle);
+			Graphics.FromHwnd(base.Handle).Dispose();
 			this.Draw();
 		}
 
@@ -270,10 +271,11 @@ namespace OutStickies_DLL
 					// end.
 					if (this.m_hVScrollBar.Value * 2 + num >= this.m_hFile.CommentCount())
 					{
-						return;
+						break;
 					}
 				}
 			}
+			graphics.Dispose();
 		}
 	}
 }

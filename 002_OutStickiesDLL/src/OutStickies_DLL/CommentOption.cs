@@ -218,15 +218,17 @@ namespace OutStickies_DLL
             return m_hDefaultCommentColor;
         }
         /// <summary>
-        /// Replaces the brush without disposing the old one, and marks colours as changed even when
-        /// the value is the same.
+        /// Replaces the brush, disposing the old one, and marks colours as changed even when the
+        /// value is the same.
         /// </summary>
         public void SetDefaultCommentColor(Int32 argb)
         {
             System.ValueType hColor = Color.FromArgb( argb );
 
             m_hDefaultCommentColor = hColor;
+            System.Drawing.Brush hOldBrush = m_hDefaultCommentBrush;
             m_hDefaultCommentBrush = new SolidBrush( (Color)hColor );
+            if ( null != hOldBrush ) hOldBrush.Dispose();
 
             m_isChangeColor = true;
         }
@@ -236,7 +238,9 @@ namespace OutStickies_DLL
         public void SetDefaultCommentColor(System.ValueType color)
         {
             m_hDefaultCommentColor = color;
+            System.Drawing.Brush hOldBrush = m_hDefaultCommentBrush;
             m_hDefaultCommentBrush = new SolidBrush( (Color)color );
+            if ( null != hOldBrush ) hOldBrush.Dispose();
 
             m_isChangeColor = true;
         }

@@ -169,6 +169,7 @@ namespace OutStickies_DLL
             CommentGraphic.DrawComment(g, m_hParent.m_hCommentOption.GetDefaultCommentBrush(), r);
             RectangleF rect = new RectangleF(0, 0, m_TextSize.Width, m_TextSize.Height);
             g.DrawString(m_hText, this.Font, Brushes.Black, rect);
+            g.Dispose();
 
             animationtimer.Stop();
             animationtimer.Interval = 10; 
@@ -207,6 +208,7 @@ namespace OutStickies_DLL
             CommentGraphic.DrawComment(g, m_hParent.m_hCommentOption.GetDefaultCommentBrush(), r);
             RectangleF rect = new RectangleF(0, 0, m_TextSize.Width, m_TextSize.Height);
             g.DrawString(m_hText, this.Font, Brushes.Black, rect);
+            g.Dispose();
         }
 
         private void CommentToolTip_DoubleClick(object sender, System.Windows.Forms.MouseEventArgs e)

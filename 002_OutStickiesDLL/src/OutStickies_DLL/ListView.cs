@@ -661,11 +661,13 @@ public partial class CommentListView : IDisposable
             // is complete.
             process.StandardInput.WriteLine(script.CreateXMLString());
             process.StandardInput.WriteLine(OutStickiesXML_DLL.OutStickiesXML.OutStikiesXML_END);
+            process.StandardInput.Close();
         }
         catch(Exception)
         {
             m_hParent.m_hError.Add(exe_path + "の起動に失敗しました");
         }
+        process.Dispose();
     }
 
     private void SetHeader()

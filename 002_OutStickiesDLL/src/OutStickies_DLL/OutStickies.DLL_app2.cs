@@ -318,6 +318,7 @@ namespace OutStickies_DLL
             stringformat.Alignment = StringAlignment.Center;
             stringformat.Trimming = StringTrimming.EllipsisCharacter;
             e.Graphics.DrawString(e.Item.Text, this.m_hListView.Font, Brushes.Black, rectangle, stringformat);
+            stringformat.Dispose();
 
             ListViewItemEx item = (ListViewItemEx)e.Item;
             CommentGraphic.Draw(e.Graphics, item, m_hCommentOption);
@@ -379,9 +380,9 @@ namespace OutStickies_DLL
                 IntPtr hTo = Marshal.StringToHGlobalUni(RenameTo);
                 char* pszPathTo = (char*)hTo.ToPointer();
 
-                // Notifies the shell of the rename so other views update; both paths must be wide
-                // strings to match SHCNF_PATHW.
-                NativeMethods.SHChangeNotify(NativeMethods.SHCNE_RENAMEFOLDER, NativeMethods.SHCNF_PATHW, pszPathFrom, pszPathTo);
+                // Notifies the shell of the rename, as a folder's or an item's, so other views
+                // update; both paths must be wide strings to match SHCNF_PATHW.
+                NativeMethods.SHChangeNotify((item.m_Attributes & NativeMethods.SFGAO_FOLDER) != 0 ? NativeMethods.SHCNE_RENAMEFOLDER : NativeMethods.SHCNE_RENAMEITEM, NativeMethods.SHCNF_PATHW, pszPathFrom, pszPathTo);
 
                 Marshal.FreeHGlobal(hFrom);
                 Marshal.FreeHGlobal(hTo);
@@ -442,6 +443,7 @@ namespace OutStickies_DLL
         public const int LVSIL_NORMAL = 0;
         public const int ILD_TRANSPARENT = 0x0001;
         public const int SHCNE_RENAMEFOLDER = 0x00020000;
+        public const int SHCNE_RENAMEITEM = 0x00000001;
         public const uint SHCNF_PATHW = 0x0005;
         public const uint SFGAO_FOLDER = 0x20000000;
 

@@ -88,12 +88,13 @@ namespace OutStickies_DLL
 
 		public unsafe bool Rename(System.String text, _ITEMIDLIST* pIdListAll, _ITEMIDLIST* pIdList)
 		{
-			// Children are dropped and replaced with one placeholder so the node can be expanded
+			// Children are released and replaced with one placeholder so the node can be expanded
 			// and refilled under its new identity.
 			Text = text;
 			// ツリーを閉じます
 			Collapse();
 			// 子ノードを破棄
+			foreach (TreeNodeEx hNode in Nodes) hNode.Dispose();
 			Nodes.Clear();
 			// 子を追加させるためにダミーを生成します
 			System.Windows.Forms.TreeNode hDmyNode = new TreeNodeEx("ダミー");
@@ -108,6 +109,7 @@ namespace OutStickies_DLL
 
 		protected virtual void Dispose(bool disposing)
 		{
+			foreach (TreeNodeEx hNode in Nodes) hNode.Dispose();
 			Release();
 		}
 

@@ -145,6 +145,7 @@ public unsafe partial class TreeView : IDisposable
 			// equal are removed, and every such match is removed.
 			if( ILIsEqual( pidl, hNode.GetIdListAll() ) != 0 ){
 			   		 hNode.Remove();
+			   		 hNode.Dispose();
 			}
 		 }
 	  }
