@@ -20,7 +20,6 @@ namespace OutStickies_DLL
 		private const int SHCNRF_SHELLLEVEL = 0x0002;
 		private const int SHCNE_DELETE = 0x00000004;
 		private const int SHCNE_RMDIR = 0x00000010;
-		private const int SHCNE_RENAMEFOLDER = 0x00020000;
 		private const int CSIDL_DESKTOP = 0x0000;
 
 		public CommentOption m_hCommentOption;
@@ -85,7 +84,7 @@ namespace OutStickies_DLL
 			entry.pidl = pDesktop;
 			entry.fRecursive = 1;
 			m_ChangeNotifyID = Module1.SHChangeNotifyRegister(hForm.Handle, SHCNRF_INTERRUPTLEVEL | SHCNRF_SHELLLEVEL,
-				SHCNE_DELETE | SHCNE_RMDIR | SHCNE_RENAMEFOLDER, WM_CHANGENOTIFY, 1, ref entry);
+				SHCNE_DELETE | SHCNE_RMDIR | NativeMethods.SHCNE_RENAMEFOLDER, WM_CHANGENOTIFY, 1, ref entry);
 			Module1.ILFree(pDesktop);
 			return m_ChangeNotifyID != 0;
 		}
@@ -118,7 +117,7 @@ namespace OutStickies_DLL
 					m_hTreeView.RMDirectory(ppIdList[0]);
 					m_hListView.DeleteNode(ppIdList[0]);
 					break;
-				case SHCNE_RENAMEFOLDER:
+				case NativeMethods.SHCNE_RENAMEFOLDER:
 					string hFrom = CreateFilePath(ppIdList[0]);
 					foreach (TreeNode hNode in m_hTreeView.GetTreeView().Nodes.Find(hFrom, true))
 					{
