@@ -9,7 +9,7 @@ namespace OutStickies.Tests
     {
         private static unsafe IIdList Folder(string path)
         {
-            return new TreeNodeEx(Path.GetFileName(path), Module1.ILCreateFromPathW(path));
+            return new TreeNodeEx(Path.GetFileName(path), Win32.ILCreateFromPathW(path));
         }
 
         [Fact]

@@ -51,11 +51,11 @@ namespace OutStickies.Tests
         private static unsafe void Notify(Browser browser, int msg, int shellEvent, string path1, string path2)
         {
             IntPtr* pIdLists = stackalloc IntPtr[2];
-            pIdLists[0] = (IntPtr)Module1.ILCreateFromPathW(path1);
-            pIdLists[1] = (IntPtr)Module1.ILCreateFromPathW(path2);
+            pIdLists[0] = (IntPtr)Win32.ILCreateFromPathW(path1);
+            pIdLists[1] = (IntPtr)Win32.ILCreateFromPathW(path2);
             browser.Deliver(Message.Create(browser.Handle, msg, (IntPtr)pIdLists, (IntPtr)shellEvent));
-            Module1.ILFree((_ITEMIDLIST*)pIdLists[0]);
-            Module1.ILFree((_ITEMIDLIST*)pIdLists[1]);
+            Win32.ILFree((_ITEMIDLIST*)pIdLists[0]);
+            Win32.ILFree((_ITEMIDLIST*)pIdLists[1]);
         }
 
         [Fact]

@@ -53,11 +53,11 @@ namespace OutStickies_DLL
 				base.AccessibleRole = AccessibleRole.ToolTip;
 				base.ShowInTaskbar = false;
 				// Extended style is read first and OR-ed so existing bits are kept.
-				uint num = (uint)(Module1.GetWindowLongW((HWND__*)this.Handle.ToPointer(), -20) | 134217728);
-				Module1.SetWindowLongW((HWND__*)this.Handle.ToPointer(), -20, (int)num);
+				uint num = (uint)(Win32.GetWindowLongW((HWND__*)this.Handle.ToPointer(), -20) | 134217728);
+				Win32.SetWindowLongW((HWND__*)this.Handle.ToPointer(), -20, (int)num);
 				// All size and move arguments are zero; the flags decide what changes, so position
 				// and size stay as they are.
-				Module1.SetWindowPos((HWND__*)this.Handle.ToPointer(), 0, 0, 0, 0, 0, 39u);
+				Win32.SetWindowPos((HWND__*)this.Handle.ToPointer(), 0, 0, 0, 0, 0, 39u);
 				this.timer = new System.Windows.Forms.Timer();
 				this.timer.Tick += new EventHandler(this.OnTimer);
 				this.animationtimer = new System.Windows.Forms.Timer();

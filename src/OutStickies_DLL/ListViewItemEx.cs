@@ -144,7 +144,7 @@ namespace OutStickies_DLL
 			_ITEMIDLIST* ptr = this.m_pIdListAll;
 			if (ptr != null)
 			{
-				Module1.ILFree(ptr);
+				Win32.ILFree(ptr);
 				this.m_pIdListAll = (_ITEMIDLIST*)null;
 			}
 			this.m_pIdList = (_ITEMIDLIST*)null;

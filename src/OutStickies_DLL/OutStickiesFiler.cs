@@ -54,7 +54,7 @@ namespace OutStickies_DLL
 			m_hTreeView = new TreeView();
 			m_hTreeView.Init(this, hTreeView);
 			// ルートフォルダ: 子を展開させるためにダミーを付けます
-			TreeNodeEx hRoot = new TreeNodeEx(hRootFolder, Module1.ILCreateFromPathW(hRootFolder));
+			TreeNodeEx hRoot = new TreeNodeEx(hRootFolder, Win32.ILCreateFromPathW(hRootFolder));
 			hRoot.Nodes.Add(new TreeNodeEx("ダミー"));
 			hTreeView.Nodes.Add(hRoot);
 			return true;
@@ -78,14 +78,14 @@ namespace OutStickies_DLL
 		/// </summary>
 		public bool SetChangeNotify(Form hForm)
 		{
-			Module1.SHChangeNotifyEntry entry = new Module1.SHChangeNotifyEntry();
+			Win32.SHChangeNotifyEntry entry = new Win32.SHChangeNotifyEntry();
 			_ITEMIDLIST* pDesktop = null;
-			Module1.SHGetSpecialFolderLocation(IntPtr.Zero, CSIDL_DESKTOP, &pDesktop);
+			Win32.SHGetSpecialFolderLocation(IntPtr.Zero, CSIDL_DESKTOP, &pDesktop);
 			entry.pidl = pDesktop;
 			entry.fRecursive = 1;
-			m_ChangeNotifyID = Module1.SHChangeNotifyRegister(hForm.Handle, SHCNRF_INTERRUPTLEVEL | SHCNRF_SHELLLEVEL,
+			m_ChangeNotifyID = Win32.SHChangeNotifyRegister(hForm.Handle, SHCNRF_INTERRUPTLEVEL | SHCNRF_SHELLLEVEL,
 				SHCNE_DELETE | SHCNE_RMDIR | NativeMethods.SHCNE_RENAMEFOLDER, WM_CHANGENOTIFY, 1, ref entry);
-			Module1.ILFree(pDesktop);
+			Win32.ILFree(pDesktop);
 			return m_ChangeNotifyID != 0;
 		}
 
@@ -93,7 +93,7 @@ namespace OutStickies_DLL
 		{
 			if (m_ChangeNotifyID != 0)
 			{
-				Module1.SHChangeNotifyDeregister(m_ChangeNotifyID);
+				Win32.SHChangeNotifyDeregister(m_ChangeNotifyID);
 				m_ChangeNotifyID = 0;
 			}
 		}
@@ -122,8 +122,8 @@ namespace OutStickies_DLL
 					foreach (TreeNode hNode in m_hTreeView.GetTreeView().Nodes.Find(hFrom, true))
 					{
 						// The node keeps a copy of the new ID list: the shell's own is only lent.
-						_ITEMIDLIST* pIdListAll = Module1.ILClone(ppIdList[1]);
-						((TreeNodeEx)hNode).Rename(Path.GetFileName(CreateFilePath(pIdListAll)), pIdListAll, Module1.ILFindLastID(pIdListAll));
+						_ITEMIDLIST* pIdListAll = Win32.ILClone(ppIdList[1]);
+						((TreeNodeEx)hNode).Rename(Path.GetFileName(CreateFilePath(pIdListAll)), pIdListAll, Win32.ILFindLastID(pIdListAll));
 					}
 					break;
 			}
@@ -134,8 +134,8 @@ namespace OutStickies_DLL
 		/// </summary>
 		public static string CreateFilePath(_ITEMIDLIST* pIdList)
 		{
-			char* szPath = stackalloc char[Module1.MAX_PATH];
-			if (Module1.SHGetPathFromIDListW(pIdList, szPath) == 0)
+			char* szPath = stackalloc char[Win32.MAX_PATH];
+			if (Win32.SHGetPathFromIDListW(pIdList, szPath) == 0)
 			{
 				return "";
 			}

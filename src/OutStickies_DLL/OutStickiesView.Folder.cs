@@ -25,8 +25,8 @@ namespace OutStickies_DLL
 
             SetHeader(m_hListView);
             // アイコンはシステムイメージリストから
-            NativeMethods.SendMessage(m_hListView.Handle, LVM_SETIMAGELIST, (IntPtr)NativeMethods.LVSIL_NORMAL, Module1.GetSystemImageList(Module1.SHGFI_LARGEICON));
-            NativeMethods.SendMessage(m_hListView.Handle, LVM_SETIMAGELIST, (IntPtr)LVSIL_SMALL, Module1.GetSystemImageList(Module1.SHGFI_SMALLICON));
+            NativeMethods.SendMessage(m_hListView.Handle, LVM_SETIMAGELIST, (IntPtr)NativeMethods.LVSIL_NORMAL, Win32.GetSystemImageList(Win32.SHGFI_LARGEICON));
+            NativeMethods.SendMessage(m_hListView.Handle, LVM_SETIMAGELIST, (IntPtr)LVSIL_SMALL, Win32.GetSystemImageList(Win32.SHGFI_SMALLICON));
             // 名前の変更とドロップを受け付けます
             m_hListView.LabelEdit = true;
             m_hListView.AllowDrop = true;
@@ -125,14 +125,14 @@ namespace OutStickies_DLL
         {
             ListViewItemEx hItem = new ListViewItemEx();
             hItem.Text = hText;
-            _ITEMIDLIST* pIdListAll = Module1.ILCreateFromPathW(hPath);
-            hItem.Init(pIdListAll, Module1.ILFindLastID(pIdListAll));
+            _ITEMIDLIST* pIdListAll = Win32.ILCreateFromPathW(hPath);
+            hItem.Init(pIdListAll, Win32.ILFindLastID(pIdListAll));
             return hItem;
         }
 
         internal static void SetIcon(ListViewItemEx hItem)
         {
-            hItem.ImageIndex = Module1.GetIconIndex(hItem.GetFilePath());
+            hItem.ImageIndex = Win32.GetIconIndex(hItem.GetFilePath());
         }
     }
 }

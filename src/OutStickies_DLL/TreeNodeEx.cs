@@ -23,7 +23,7 @@ namespace OutStickies_DLL
 		/// The relative list points into the full one, so it stays valid only while the full list
 		/// is alive.
 		/// </summary>
-		public unsafe TreeNodeEx(string text, _ITEMIDLIST* pIdListAll) : this(text, pIdListAll, Module1.ILFindLastID(pIdListAll))
+		public unsafe TreeNodeEx(string text, _ITEMIDLIST* pIdListAll) : this(text, pIdListAll, Win32.ILFindLastID(pIdListAll))
 		{
 		}
 
@@ -56,7 +56,7 @@ namespace OutStickies_DLL
 			{
 				// Only the full list is freed, because the relative list points inside it and is
 				// just cleared.
-				Module1.ILFree(m_pIdListAll);
+				Win32.ILFree(m_pIdListAll);
 				m_pIdListAll = null;
 			}
 			m_pIdList = null;

@@ -16,7 +16,7 @@ public unsafe partial class TreeView
 //-------------------------
 	private void SetSystemImage()
 	{
-		Module1.SendMessageW(m_hTreeView.Handle, TVM_SETIMAGELIST, (IntPtr)TVSIL_NORMAL, Module1.GetSystemImageList(Module1.SHGFI_SMALLICON));
+		Win32.SendMessageW(m_hTreeView.Handle, TVM_SETIMAGELIST, (IntPtr)TVSIL_NORMAL, Win32.GetSystemImageList(Win32.SHGFI_SMALLICON));
 	}
 
 //-------------------------
@@ -38,7 +38,7 @@ public unsafe partial class TreeView
 		{
 			foreach( string hPath in Directory.GetDirectories( ex.GetFilePath() ) )
 			{
-				TreeNodeEx node = new TreeNodeEx( Path.GetFileName( hPath ), Module1.ILCreateFromPathW( hPath ) );
+				TreeNodeEx node = new TreeNodeEx( Path.GetFileName( hPath ), Win32.ILCreateFromPathW( hPath ) );
 				ex.TreeView.Invoke( new SetTreeNodeDelegate( SetTreeNode ), new object[] { ex, node } );
 			}
 			ex.TreeView.Invoke( new OpenTreeNodeDelegate( OpenTreeNode_MT ), new object[] { ex } );
@@ -51,7 +51,7 @@ public unsafe partial class TreeView
 
 	private static void SetIcon(TreeNodeEx node)
 	{
-		node.ImageIndex = Module1.GetIconIndex( node.GetFilePath() );
+		node.ImageIndex = Win32.GetIconIndex( node.GetFilePath() );
 		node.SelectedImageIndex = node.ImageIndex;
 	}
 

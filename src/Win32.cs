@@ -28,9 +28,9 @@ public struct HWND__
 }
 
 /// <summary>
-/// Native calls of the library that are made as Module1.X.
+/// The Windows calls of the library, with the shell's icon queries built on them.
 /// </summary>
-public static unsafe class Module1
+public static unsafe class Win32
 {
 	public const int MAX_PATH = 260;
 	public const uint SHGFI_SYSICONINDEX = 0x4000;
