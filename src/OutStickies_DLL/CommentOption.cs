@@ -201,9 +201,9 @@ namespace OutStickies_DLL
                 return null;
             }
 
-            stdcli.impl.TreeIterator hIt = m_hExeList.find(hExtName);
+            stdcli.impl.PgTreeIterator hIt = m_hExeList.find(hExtName);
             // The end iterator is the tree's head node; find returns it when the key is absent.
-            stdcli.impl.TreeIterator hEnd = new stdcli.impl.TreeIterator();
+            stdcli.impl.PgTreeIterator hEnd = new stdcli.impl.PgTreeIterator();
             hEnd._Mynode = m_hExeList._Myhead;
             if (hIt.equal_to(ref hEnd))
             {

@@ -25,13 +25,13 @@ namespace cliext.impl
         {
             get
             {
-                GenericPair<TreeNode2, bool> result = null;
+                GenericPair<PgTreeNode, bool> result = null;
                 insert_node(ref result, new GenericPair<string, OutStickiesPG>(key));
                 return result.first._Value.second;
             }
             set
             {
-                GenericPair<TreeNode2, bool> result = null;
+                GenericPair<PgTreeNode, bool> result = null;
                 insert_node(ref result, new GenericPair<string, OutStickiesPG>(key));
                 result.first._Value.second = value;
             }
@@ -53,7 +53,7 @@ namespace cliext.impl
         /// </summary>
         void ICollection<KeyValuePair<string, OutStickiesPG>>.CopyTo(KeyValuePair<string, OutStickiesPG>[] dest, int first)
         {
-            TreeNode2 node = _Myhead;
+            PgTreeNode node = _Myhead;
             for (int index = _Mysize - 1; index >= 0; index--)
             {
                 node = node.prev_node();
@@ -72,13 +72,13 @@ namespace cliext.impl
         /// </summary>
         void IDictionary<string, OutStickiesPG>.Add(string key, OutStickiesPG value)
         {
-            GenericPair<TreeNode2, bool> result = null;
+            GenericPair<PgTreeNode, bool> result = null;
             insert_node(ref result, new GenericPair<string, OutStickiesPG>(key, value));
         }
 
         void ICollection<KeyValuePair<string, OutStickiesPG>>.Add(KeyValuePair<string, OutStickiesPG> pair)
         {
-            GenericPair<TreeNode2, bool> result = null;
+            GenericPair<PgTreeNode, bool> result = null;
             insert_node(ref result, new GenericPair<string, OutStickiesPG>(pair.Key, pair.Value));
         }
 
@@ -93,7 +93,7 @@ namespace cliext.impl
         bool ICollection<KeyValuePair<string, OutStickiesPG>>.Contains(KeyValuePair<string, OutStickiesPG> pair)
         {
             GenericPair<string, OutStickiesPG> value = new GenericPair<string, OutStickiesPG>(pair.Key, pair.Value);
-            for (TreeNode2 node = _Myhead._Left; node != _Myhead; node = node.next_node())
+            for (PgTreeNode node = _Myhead._Left; node != _Myhead; node = node.next_node())
             {
                 if (value.Equals(node._Value))
                 {
@@ -113,7 +113,7 @@ namespace cliext.impl
         /// </summary>
         bool ICollection<KeyValuePair<string, OutStickiesPG>>.Remove(KeyValuePair<string, OutStickiesPG> pair)
         {
-            for (TreeNode2 node = _Myhead._Left; node != _Myhead; node = node.next_node())
+            for (PgTreeNode node = _Myhead._Left; node != _Myhead; node = node.next_node())
             {
                 if (pair.Key.Equals(node._Value.first) && pair.Value.Equals(node._Value.second))
                 {
@@ -132,7 +132,7 @@ namespace cliext.impl
             get
             {
                 List<string> keys = new List<string>();
-                for (TreeNode2 node = _Myhead._Left; node != _Myhead; node = node.next_node())
+                for (PgTreeNode node = _Myhead._Left; node != _Myhead; node = node.next_node())
                 {
                     keys.Add(node._Value.first);
                 }
@@ -145,7 +145,7 @@ namespace cliext.impl
             get
             {
                 List<OutStickiesPG> values = new List<OutStickiesPG>();
-                for (TreeNode2 node = _Myhead._Left; node != _Myhead; node = node.next_node())
+                for (PgTreeNode node = _Myhead._Left; node != _Myhead; node = node.next_node())
                 {
                     values.Add(node._Value.second);
                 }
@@ -163,8 +163,8 @@ namespace cliext.impl
         /// </summary>
         bool IDictionary<string, OutStickiesPG>.TryGetValue(string key, out OutStickiesPG value)
         {
-            TreeIterator found = find(key);
-            TreeIterator end = new TreeIterator();
+            PgTreeIterator found = find(key);
+            PgTreeIterator end = new PgTreeIterator();
             end._Mynode = _Myhead;
             if (found.equal_to(ref end))
             {

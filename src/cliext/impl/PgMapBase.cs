@@ -5,15 +5,15 @@ using OutStickies_DLL;
 
 namespace cliext.impl
 {
-    internal class TreeNode2 : TreeNodeBase<TreeNode2, OutStickiesPG>
+    internal class PgTreeNode : TreeNodeBase<PgTreeNode, OutStickiesPG>
     {
     }
 
-    internal struct TreeIterator
+    internal struct PgTreeIterator
     {
-        public TreeNode2 _Mynode;
+        public PgTreeNode _Mynode;
 
-        public bool equal_to(ref TreeIterator _Right)
+        public bool equal_to(ref PgTreeIterator _Right)
         {
             return _Mynode == _Right._Mynode;
         }
@@ -26,7 +26,7 @@ namespace cliext.impl
 
     internal class PgEnumerator : PairEnumerator<OutStickiesPG>
     {
-        public PgEnumerator(TreeNode2 _First)
+        public PgEnumerator(PgTreeNode _First)
             : base(_First)
         {
         }
@@ -37,10 +37,10 @@ namespace cliext.impl
     /// </summary>
     internal class PgMapBase : PairKeyComparer, ITree<string, GenericPair<string, OutStickiesPG>>, IDisposable
     {
-        public TreeNode2 _Myhead = TreeNode2.make_head();
+        public PgTreeNode _Myhead = PgTreeNode.make_head();
 
         public PgMapBase()
-            : base(TreeNode2.less)
+            : base(PgTreeNode.less)
         {
         }
 
@@ -60,14 +60,14 @@ namespace cliext.impl
             return _Mysize;
         }
 
-        public void insert_node(ref GenericPair<TreeNode2, bool> _Result, GenericPair<string, OutStickiesPG> _Val)
+        public void insert_node(ref GenericPair<PgTreeNode, bool> _Result, GenericPair<string, OutStickiesPG> _Val)
         {
             _Result = _Myhead.insert(_Val, comp);
         }
 
-        public TreeIterator find(string _Keyval)
+        public PgTreeIterator find(string _Keyval)
         {
-            TreeIterator _Where = new TreeIterator();
+            PgTreeIterator _Where = new PgTreeIterator();
             _Where._Mynode = _Myhead.find(_Keyval, comp);
             return _Where;
         }
@@ -82,7 +82,7 @@ namespace cliext.impl
             return _Myhead.erase(_Keyval, comp);
         }
 
-        public void erase_node(TreeNode2 _Where)
+        public void erase_node(PgTreeNode _Where)
         {
             _Myhead.erase(_Where);
         }

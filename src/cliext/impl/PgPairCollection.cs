@@ -34,7 +34,7 @@ namespace cliext.impl
         /// </summary>
         void ICollection<GenericPair<string, OutStickiesPG>>.CopyTo(GenericPair<string, OutStickiesPG>[] dest, int first)
         {
-            TreeNode2 node = _Myhead;
+            PgTreeNode node = _Myhead;
             for (int index = _Mysize - 1; index >= 0; index--)
             {
                 node = node.prev_node();
@@ -52,7 +52,7 @@ namespace cliext.impl
         /// </summary>
         void ICollection<GenericPair<string, OutStickiesPG>>.Add(GenericPair<string, OutStickiesPG> value)
         {
-            GenericPair<TreeNode2, bool> result = null;
+            GenericPair<PgTreeNode, bool> result = null;
             insert_node(ref result, value);
         }
 
@@ -63,7 +63,7 @@ namespace cliext.impl
 
         bool ICollection<GenericPair<string, OutStickiesPG>>.Contains(GenericPair<string, OutStickiesPG> value)
         {
-            for (TreeNode2 node = _Myhead._Left; node != _Myhead; node = node.next_node())
+            for (PgTreeNode node = _Myhead._Left; node != _Myhead; node = node.next_node())
             {
                 if (value.Equals(node._Value))
                 {
@@ -75,7 +75,7 @@ namespace cliext.impl
 
         bool ICollection<GenericPair<string, OutStickiesPG>>.Remove(GenericPair<string, OutStickiesPG> value)
         {
-            for (TreeNode2 node = _Myhead._Left; node != _Myhead; node = node.next_node())
+            for (PgTreeNode node = _Myhead._Left; node != _Myhead; node = node.next_node())
             {
                 if (value.first.Equals(node._Value.first) && value.second.Equals(node._Value.second))
                 {
@@ -90,13 +90,13 @@ namespace cliext.impl
         /// The bool is true only when a new node was added; the iterator points at the new or the
         /// existing entry.
         /// </summary>
-        public void insert(ref GenericPair<TreeIterator, bool> result, GenericPair<string, OutStickiesPG> value)
+        public void insert(ref GenericPair<PgTreeIterator, bool> result, GenericPair<string, OutStickiesPG> value)
         {
-            GenericPair<TreeNode2, bool> inserted = null;
+            GenericPair<PgTreeNode, bool> inserted = null;
             insert_node(ref inserted, value);
-            TreeIterator position = new TreeIterator();
+            PgTreeIterator position = new PgTreeIterator();
             position._Mynode = inserted.first;
-            result = new GenericPair<TreeIterator, bool>(position, inserted.second);
+            result = new GenericPair<PgTreeIterator, bool>(position, inserted.second);
         }
     }
 }
