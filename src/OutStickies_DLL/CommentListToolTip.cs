@@ -1,14 +1,7 @@
-using cliext;
-using OutStickiesXML_DLL;
 using System;
 using System.Drawing;
-using System.Runtime;
-using System.Runtime.CompilerServices;
-using System.Runtime.ConstrainedExecution;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
-using System.Runtime.Versioning;
-using System.Security.Permissions;
 using System.Windows.Forms;
 
 namespace OutStickies_DLL
@@ -37,7 +30,7 @@ namespace OutStickies_DLL
 
 		public unsafe CommentListToolTip()
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.m_hFile = null;
@@ -53,11 +46,12 @@ namespace OutStickies_DLL
 				base.AccessibleRole = AccessibleRole.ToolTip;
 				base.ShowInTaskbar = false;
 				// Extended style is read first and OR-ed so existing bits are kept.
-				uint num = (uint)(Win32.GetWindowLongW((HWND__*)this.Handle.ToPointer(), -20) | 134217728);
-				Win32.SetWindowLongW((HWND__*)this.Handle.ToPointer(), -20, (int)num);
+				uint winstyle = (uint)(Win32.GetWindowLongW((HWND__*)this.Handle.ToPointer(), CommentToolTip.GWL_EXSTYLE) | CommentToolTip.WS_EX_NOACTIVATE);
+				Win32.SetWindowLongW((HWND__*)this.Handle.ToPointer(), CommentToolTip.GWL_EXSTYLE, (int)winstyle);
 				// All size and move arguments are zero; the flags decide what changes, so position
 				// and size stay as they are.
-				Win32.SetWindowPos((HWND__*)this.Handle.ToPointer(), 0, 0, 0, 0, 0, 39u);
+				Win32.SetWindowPos((HWND__*)this.Handle.ToPointer(), 0, 0, 0, 0, 0,
+					CommentToolTip.SWP_FRAMECHANGED | CommentToolTip.SWP_NOZORDER | CommentToolTip.SWP_NOMOVE | CommentToolTip.SWP_NOSIZE);
 				this.timer = new System.Windows.Forms.Timer();
 				this.timer.Tick += new EventHandler(this.OnTimer);
 				this.animationtimer = new System.Windows.Forms.Timer();
@@ -65,12 +59,12 @@ namespace OutStickies_DLL
 				this.MouseLeave += new EventHandler(this.CommentToolTip_MouseLeave);
 				this.MouseMove += new MouseEventHandler(this.CommentToolTip_MouseMove);
 				base.ResumeLayout(false);
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
 				// Disposes the partly built form if any step above threw.
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
@@ -78,9 +72,9 @@ namespace OutStickies_DLL
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{
@@ -160,8 +154,7 @@ namespace OutStickies_DLL
 
 		private void CommentToolTip_MouseLeave(object sender, EventArgs e)
 		{
-			Point position = Cursor.Position;
-			Point point = this.PointToClient(position);
+			Point point = this.PointToClient(Cursor.Position);
 			// MouseLeave also fires when the pointer moves onto the scroll bar, so the popup hides
 			// only when the cursor is really outside it.
 			if (point.X < 0 || point.Y < 0 || point.X >= base.Width || point.Y >= base.Height)
@@ -173,20 +166,18 @@ namespace OutStickies_DLL
 
 		private void CommentToolTip_MouseMove(object sender, MouseEventArgs e)
 		{
-			Size size = base.Size;
-			Size size2 = base.Size;
-			int height = size.Height / 4;
+			int height = base.Size.Height / 4;
 			// Row under the cursor plus the scrolled rows, times two notes per row, gives the
 			// first note index of that row.
-			int num = (this.m_hVScrollBar.Value + e.Y / height) * 2;
-			int width = size2.Width / 2;
-			int num2 = e.X / width + num;
-			if (num2 >= 0 && num2 < this.m_hFile.CommentCount())
+			int rowFirstIndex = (this.m_hVScrollBar.Value + e.Y / height) * 2;
+			int width = base.Size.Width / 2;
+			int index = e.X / width + rowFirstIndex;
+			if (index >= 0 && index < this.m_hFile.CommentCount())
 			{
-				ListViewItemEx comment = this.m_hFile.GetComment(num2);
+				ListViewItemEx comment = this.m_hFile.GetComment(index);
 				// Same cell layout as Draw: columns are 190 pixels apart starting at x 20, rows 96
 				// apart starting at y 16, counted from the first row shown.
-				Point point = new Point((int)(((double)m_CommentSize.Width + 20.0) * (double)((float)(num2 % 2)) + 20.0), (int)(((double)m_CommentSize.Height + 16.0) * (double)((float)(num2 / 2 - this.m_hVScrollBar.Value)) + 16.0));
+				Point point = new Point((int)(((double)m_CommentSize.Width + 20.0) * (index % 2) + 20.0), (int)(((double)m_CommentSize.Height + 16.0) * (index / 2 - this.m_hVScrollBar.Value) + 16.0));
 				Point point2 = base.PointToScreen(point);
 				this.m_hParent.m_hCommentGraphic.ShowToolTip(comment, point2, m_CommentSize);
 			}
@@ -196,19 +187,19 @@ namespace OutStickies_DLL
 		{
 			this.timer.Stop();
 			Graphics graphics = Graphics.FromHwnd(base.Handle);
-			this.Width = (int)(double)this.m_InitSize.Width;
-			this.Height = (int)(double)this.m_InitSize.Height;
+			this.Width = (int)this.m_InitSize.Width;
+			this.Height = (int)this.m_InitSize.Height;
 			// Starting size gets only the remainder of the gap divided by 10; the animation then
 			// closes the rest in equal steps.
 			if ((double)this.m_WindowSize.Width - (double)this.m_InitSize.Width + 17.0 > 0.0)
 			{
-				int num = ((int)((double)this.m_WindowSize.Width - (double)this.m_InitSize.Width + 17.0) % 10);
-				this.Width = num + base.Width + 1;
+				int remainder = (int)((double)this.m_WindowSize.Width - (double)this.m_InitSize.Width + 17.0) % 10;
+				this.Width = remainder + base.Width + 1;
 			}
 			if ((double)this.m_WindowSize.Height - (double)this.m_InitSize.Height > 0.0)
 			{
-				int num = ((int)((double)this.m_WindowSize.Height - (double)this.m_InitSize.Height) % 10);
-				this.Height = num + base.Height + 1;
+				int remainder = (int)((double)this.m_WindowSize.Height - (double)this.m_InitSize.Height) % 10;
+				this.Height = remainder + base.Height + 1;
 			}
 			base.Show();
 			this.Draw();
@@ -222,19 +213,19 @@ namespace OutStickies_DLL
 		{
 			if ((double)this.m_WindowSize.Width - (double)this.m_InitSize.Width + 17.0 > 0.0)
 			{
-				// Dividing by -10 makes num negative, so subtracting it grows the window by a
+				// Dividing by -10 makes step negative, so subtracting it grows the window by a
 				// tenth of the gap each tick.
-				int num = (int)(((double)this.m_WindowSize.Width - (double)this.m_InitSize.Width + 17.0) / -10.0);
-				this.Width -= num;
+				int step = (int)(((double)this.m_WindowSize.Width - (double)this.m_InitSize.Width + 17.0) / -10.0);
+				this.Width -= step;
 			}
 			if ((double)this.m_WindowSize.Height - (double)this.m_InitSize.Height > 0.0)
 			{
-				int num = (int)(((double)this.m_WindowSize.Height - (double)this.m_InitSize.Height) / -10.0);
-				this.Height -= num;
+				int step = (int)(((double)this.m_WindowSize.Height - (double)this.m_InitSize.Height) / -10.0);
+				this.Height -= step;
 			}
 			// Stops once the height reaches the target and the width either needs no growth or has
 			// reached its target plus 17.
-			if ((float)base.Height >= this.m_WindowSize.Height && ((double)this.m_WindowSize.Width - (double)this.m_InitSize.Width + 17.0 <= 0.0 || (float)base.Width >= this.m_WindowSize.Width + 17f))
+			if (base.Height >= this.m_WindowSize.Height && ((double)this.m_WindowSize.Width - (double)this.m_InitSize.Width + 17.0 <= 0.0 || base.Width >= this.m_WindowSize.Width + 17f))
 			{
 				this.animationtimer.Stop();
 			}
@@ -251,25 +242,24 @@ namespace OutStickies_DLL
 		private void Draw()
 		{
 			Graphics graphics = Graphics.FromHwnd(base.Handle);
-			Color backColor = base.BackColor;
-			graphics.Clear(backColor);
-			int num = 0;
+			graphics.Clear(base.BackColor);
+			int index = 0;
 			// Nothing is drawn when the scroll position is past the last comment.
 			if (this.m_hVScrollBar.Value * 2 < this.m_hFile.CommentCount())
 			{
 				// Draws at most 8 notes, two columns by four rows, starting at comment Value*2.
-				while (num < 8)
+				while (index < 8)
 				{
-					float num2 = (float)(num / 2);
-					float num3 = (float)(num % 2);
-					RectangleF rect = new RectangleF((float)((double)m_CommentSize.Width + 20.0) * num3 + 20f, (float)((double)m_CommentSize.Height + 16.0) * num2 + 16f, m_CommentSize.Width, m_CommentSize.Height);
+					float row = index / 2;
+					float column = index % 2;
+					RectangleF rect = new RectangleF((float)((double)m_CommentSize.Width + 20.0) * column + 20f, (float)((double)m_CommentSize.Height + 16.0) * row + 16f, m_CommentSize.Width, m_CommentSize.Height);
 					CommentGraphic.DrawComment(graphics, this.m_hParent.m_hCommentOption.GetDefaultCommentBrush(), rect);
-					RectangleF layoutRectangle = new RectangleF((float)((double)m_CommentSize.Width + 20.0) * num3 + 20f, (float)((double)m_CommentSize.Height + 16.0) * num2 + 16f, m_CommentSize.Width - 10f, m_CommentSize.Height);
-					graphics.DrawString(this.m_hFile.GetComment(this.m_hVScrollBar.Value * 2 + num).Text, this.Font, Brushes.Black, layoutRectangle);
-					num++;
+					RectangleF layoutRectangle = new RectangleF((float)((double)m_CommentSize.Width + 20.0) * column + 20f, (float)((double)m_CommentSize.Height + 16.0) * row + 16f, m_CommentSize.Width - 10f, m_CommentSize.Height);
+					graphics.DrawString(this.m_hFile.GetComment(this.m_hVScrollBar.Value * 2 + index).Text, this.Font, Brushes.Black, layoutRectangle);
+					index++;
 					// Stops right after the last comment so GetComment is never called past the
 					// end.
-					if (this.m_hVScrollBar.Value * 2 + num >= this.m_hFile.CommentCount())
+					if (this.m_hVScrollBar.Value * 2 + index >= this.m_hFile.CommentCount())
 					{
 						break;
 					}

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using OutStickies_DLL;
 
 namespace OutStickies_DLL
 {
@@ -12,12 +11,12 @@ namespace OutStickies_DLL
     /// </summary>
     public class CommentToolTip: Form
     {
-        private const int GWL_EXSTYLE = -20;
-        private const uint WS_EX_NOACTIVATE = 0x08000000;
-        private const uint SWP_NOSIZE = 0x0001;
-        private const uint SWP_NOMOVE = 0x0002;
-        private const uint SWP_NOZORDER = 0x0004;
-        private const uint SWP_FRAMECHANGED = 0x0020;
+        internal const int GWL_EXSTYLE = -20;
+        internal const uint WS_EX_NOACTIVATE = 0x08000000;
+        internal const uint SWP_NOSIZE = 0x0001;
+        internal const uint SWP_NOMOVE = 0x0002;
+        internal const uint SWP_NOZORDER = 0x0004;
+        internal const uint SWP_FRAMECHANGED = 0x0020;
         private const int WM_MOUSEACTIVATE = 0x0021;
         private const int MA_NOACTIVATE = 3;
 
@@ -56,7 +55,7 @@ namespace OutStickies_DLL
             // makes the new extended style take effect.
             uint winstyle = (uint)GetWindowLongW(Handle, GWL_EXSTYLE);
             SetWindowLongW(Handle, GWL_EXSTYLE, (int)(winstyle | WS_EX_NOACTIVATE));
-            SetWindowPos(Handle, global::System.IntPtr.Zero, 0, 0, 0, 0,
+            SetWindowPos(Handle, IntPtr.Zero, 0, 0, 0, 0,
                 SWP_FRAMECHANGED | SWP_NOZORDER | SWP_NOMOVE | SWP_NOSIZE);
 
             timer = new System.Windows.Forms.Timer();
@@ -118,8 +117,7 @@ namespace OutStickies_DLL
             // clicked.
             if (m.Msg == WM_MOUSEACTIVATE)
             {
-                global::System.IntPtr zero = new global::System.IntPtr(MA_NOACTIVATE);
-                m.Result = zero;
+                m.Result = new IntPtr(MA_NOACTIVATE);
                 return;
             }
 
@@ -144,8 +142,7 @@ namespace OutStickies_DLL
             timer.Stop();
 
             Graphics g = Graphics.FromHwnd(Handle);
-            SizeF textsize = g.MeasureString(m_hText, Font);
-            m_TextSize = textsize;
+            m_TextSize = g.MeasureString(m_hText, Font);
 
             this.Width = (int)m_InitSize.Width;
             this.Height = (int)m_InitSize.Height;
@@ -183,19 +180,19 @@ namespace OutStickies_DLL
             {
                 // Dividing by -10 and subtracting adds a tenth of the gap per tick. Example: text
                 // 200 wide, initial 100 gives (200-100+10)/10 = 11 pixels per 10 ms tick.
-                this.Width = Width - (int)((float)(m_TextSize.Width - m_InitSize.Width + 10) / -10.0);
+                this.Width = Width - (int)((m_TextSize.Width - m_InitSize.Width + 10) / -10.0);
             }
 
             if (m_TextSize.Height - m_InitSize.Height > 0)
             {
-                this.Height = Height - (int)((float)(m_TextSize.Height - m_InitSize.Height) / -10.0);
+                this.Height = Height - (int)((m_TextSize.Height - m_InitSize.Height) / -10.0);
             }
 
             // Stops once height covers the text and width either needs no growth or covers the
             // text plus the 10 pixel margin; both tests are required, or a growing dimension would
             // be cut short.
-            if ((float)(Height) >= m_TextSize.Height &&
-                (m_TextSize.Width - m_InitSize.Width + 10 <= 0 || (float)(Width) >= (m_TextSize.Width + 10)))
+            if (Height >= m_TextSize.Height &&
+                (m_TextSize.Width - m_InitSize.Width + 10 <= 0 || Width >= (m_TextSize.Width + 10)))
             {
                 animationtimer.Stop();
             }

@@ -2,13 +2,8 @@ using cliext;
 using OutStickiesXML_DLL;
 using System;
 using System.Drawing;
-using System.Runtime;
-using System.Runtime.CompilerServices;
-using System.Runtime.ConstrainedExecution;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
-using System.Runtime.Versioning;
-using System.Security.Permissions;
 using System.Windows.Forms;
 
 namespace OutStickies_DLL
@@ -86,9 +81,9 @@ namespace OutStickies_DLL
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{
@@ -96,7 +91,7 @@ namespace OutStickies_DLL
 				}
 				finally
 				{
-					((IDisposable)this.m_Comments).Dispose();
+					this.m_Comments.Dispose();
 				}
 				return;
 			}
@@ -141,13 +136,12 @@ namespace OutStickies_DLL
 			this.m_CommentIndex = -1;
 			this.m_hFilePath = null;
 			this.Name = null;
-			_ITEMIDLIST* ptr = this.m_pIdListAll;
-			if (ptr != null)
+			if (this.m_pIdListAll != null)
 			{
-				Win32.ILFree(ptr);
-				this.m_pIdListAll = (_ITEMIDLIST*)null;
+				Win32.ILFree(this.m_pIdListAll);
+				this.m_pIdListAll = null;
 			}
-			this.m_pIdList = (_ITEMIDLIST*)null;
+			this.m_pIdList = null;
 		}
 
 		public virtual string GetFilePath()
@@ -204,26 +198,24 @@ namespace OutStickies_DLL
 			{
 				return default(RectangleF);
 			}
-			int num;
+			int divisor;
 			// Divisor is at least 1 so a count of one or two cannot divide by zero.
 			if (this.CommentCount() - 1 > 1)
 			{
-				num = this.CommentCount() - 1;
+				divisor = this.CommentCount() - 1;
 			}
 			else
 			{
-				num = 1;
+				divisor = 1;
 			}
 			// Integer division: with 4 comments, comment 2 is at x = 16/4*2 = 8, y = 32/3*2 = 20.
-			return new RectangleF((float)(16 / this.CommentCount() * i), (float)(32 / num * i), 64f, 16f);
+			return new RectangleF(16 / this.CommentCount() * i, 32 / divisor * i, 64f, 16f);
 		}
 
 		public RectangleF GetCommentRect()
 		{
-			Rectangle bounds = this.Bounds;
-			Rectangle bounds2 = this.Bounds;
 			// Marker area sits 50 pixels right of the item's left edge, fixed at 80 by 48.
-			return new RectangleF((float)(bounds2.Left + 50), (float)bounds.Top, 80f, 48f);
+			return new RectangleF(this.Bounds.Left + 50, this.Bounds.Top, 80f, 48f);
 		}
 
 		public ListViewItemEx GetComment(int i)
