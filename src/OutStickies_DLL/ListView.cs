@@ -160,17 +160,15 @@ public partial class ListView : IDisposable
     public static void SetFile(cliext.FileListMap file_list,
         ListViewItemEx item)
     {
-        string[] separator = new string[1];
-        separator[0] = ".";
-        string[] filename = item.Text.Split(separator,
+        string[] filename = item.Text.Split(new string[] { "." },
             StringSplitOptions.RemoveEmptyEntries);
         // With RemoveEmptyEntries, a name with no dot yields one part and is skipped, so such
         // files never appear in the map. "a.tar.gz" gives three parts and is grouped under "gz". A
         // leading-dot name such as ".txt" gives one part and is also skipped.
-        int one_index = filename.Length;
-        if(one_index >= 2)
+        int part_count = filename.Length;
+        if(part_count >= 2)
         {
-            cliext.impl.FileTreeIterator found = file_list.find(filename[one_index - 1]);
+            cliext.impl.FileTreeIterator found = file_list.find(filename[part_count - 1]);
             cliext.impl.FileTreeIterator iter_end = default(cliext.impl.FileTreeIterator);
             // A map iterator whose node is the head sentinel is the end position. If find returns
             // it, no entry for this extension exists yet.
@@ -185,7 +183,7 @@ public partial class ListView : IDisposable
                 new_file_list.m_hItemList = item_list;
                 item_list.insert_n(item_list._Mysize, 1, item);
                 GenericPair<cliext.impl.FileTreeIterator, bool> inserted = default(GenericPair<cliext.impl.FileTreeIterator, bool>);
-                ((cliext.impl.FileMapPairs)file_list).insert(ref inserted,
+                file_list.insert(ref inserted,
                     cliext.impl.FileMap.make_value(filename[filename.Length - 1],
                         new_file_list));
             }
@@ -199,7 +197,6 @@ public partial class ListView : IDisposable
 
     public void MouseMoveToolTip(Point pos)
     {
-        bool formvisible = true;
         ListViewItemEx ex;
         // NearestIndex returns -1 when there are no items, so nothing happens over an empty view.
         int nearestindex = m_hActiveView.m_hListView.InsertionMark.NearestIndex(pos);
@@ -225,7 +222,7 @@ public partial class ListView : IDisposable
 
             // The tooltip is hidden only if it is showing and the point lies on no comment of the
             // item last tested, so that moving off a note closes it.
-            if(m_hParent.m_hCommentGraphic.IsActiveToolTip() == formvisible
+            if(m_hParent.m_hCommentGraphic.IsActiveToolTip()
                 && m_hParent.m_hCommentGraphic.GetComment(pos,
                     ex) == null)
                 m_hParent.m_hCommentGraphic.HideToolTip();
@@ -234,7 +231,6 @@ public partial class ListView : IDisposable
 
     public void MouseClickToolTip(Point pos)
     {
-        bool formvisible = true;
         int nearestindex = m_hActiveView.m_hListView.InsertionMark.NearestIndex(pos);
         if(nearestindex >= 0)
         {
@@ -254,7 +250,7 @@ public partial class ListView : IDisposable
             }
 
             // After a click is handled, any visible list tooltip is closed.
-            if(m_hParent.m_hCommentGraphic.IsActiveListToolTip() == formvisible)
+            if(m_hParent.m_hCommentGraphic.IsActiveListToolTip())
                 m_hParent.m_hCommentGraphic.HideListToolTip();
         }
     }
@@ -405,7 +401,7 @@ public partial class ListView : IDisposable
         finally
         {
             if(item_vec != null)
-                ((IDisposable)item_vec).Dispose();
+                item_vec.Dispose();
         }
     }
 
@@ -498,13 +494,12 @@ public partial class ListView : IDisposable
         // Comments of selected items turn light green. Comments of unselected items are reset to
         // the comment list's background, but only when the first comment's color differs, which
         // skips redundant repaints.
-        bool selected = true;
         ListViewEx sender_listview = (ListViewEx)sender;
         if(sender_listview != null)
         {
             foreach(ListViewItem item in sender_listview.Items)
             {
-                if(item.Selected == selected)
+                if(item.Selected)
                 {
                     ListViewItemEx ex = (ListViewItemEx)item;
                     for(int comment_index = 0;comment_index < ex.CommentCount();++comment_index)
@@ -512,14 +507,14 @@ public partial class ListView : IDisposable
                     continue;
                 }
 
-                ListViewItemEx item2 = (ListViewItemEx)item;
-                if(item2.CommentCount() >= 1)
+                ListViewItemEx unselected = (ListViewItemEx)item;
+                if(unselected.CommentCount() >= 1)
                 {
                     Color commentlist_backcolor = m_hParent.GetCommentListView().BackColor;
-                    if(!(item2.GetComment(0).BackColor == commentlist_backcolor))
+                    if(!(unselected.GetComment(0).BackColor == commentlist_backcolor))
                     {
-                        for(int comment_index = 0;comment_index < item2.CommentCount();++comment_index)
-                            item2.GetComment(comment_index).BackColor = m_hParent.GetCommentListView().BackColor;
+                        for(int comment_index = 0;comment_index < unselected.CommentCount();++comment_index)
+                            unselected.GetComment(comment_index).BackColor = m_hParent.GetCommentListView().BackColor;
                     }
                 }
             }
@@ -546,11 +541,11 @@ public partial class ListView : IDisposable
             {
                 try
                 {
-                    ((IDisposable)m_file_list).Dispose();
+                    m_file_list.Dispose();
                 }
                 finally
                 {
-                    ((IDisposable)m_OutStickiesViewList).Dispose();
+                    m_OutStickiesViewList.Dispose();
                 }
             }
 
@@ -630,15 +625,13 @@ public partial class CommentListView : IDisposable
     public void RunComment(ListViewItemEx ex)
     {
         CommentOption option = m_hParent.m_hCommentOption;
-        string[] separator = new string[1];
-        separator[0] = ".";
         ProcessStartInfo processStartInfo = new ProcessStartInfo();
         processStartInfo.CreateNoWindow = true;
         processStartInfo.RedirectStandardInput = true;
         processStartInfo.RedirectStandardOutput = true;
         processStartInfo.UseShellExecute = false;
         processStartInfo.Arguments = "exec";
-        string[] filename = ex.GetFilePath().Split(separator,
+        string[] filename = ex.GetFilePath().Split(new string[] { "." },
             StringSplitOptions.RemoveEmptyEntries);
         // The last part after splitting on "." is taken as the extension that selects the program.
         // A path with no dot uses the whole path, and an empty path leaves no parts, so indexing
@@ -779,7 +772,7 @@ public partial class CommentListView : IDisposable
     protected virtual void Dispose(bool disposing)
     {
         if(disposing)
-            ((IDisposable)m_CommentList).Dispose();
+            m_CommentList.Dispose();
     }
 
     public void Dispose()

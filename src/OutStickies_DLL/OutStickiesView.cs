@@ -37,17 +37,17 @@ namespace OutStickies_DLL
             {
                 try
                 {
-                    ((IDisposable)m_FileList).Dispose();
+                    m_FileList.Dispose();
                 }
                 finally
                 {
                     try
                     {
-                        ((IDisposable)m_CommentList).Dispose();
+                        m_CommentList.Dispose();
                     }
                     finally
                     {
-                        ((IDisposable)m_hIIdlistHistory).Dispose();
+                        m_hIIdlistHistory.Dispose();
                     }
                 }
             }
@@ -214,7 +214,7 @@ namespace OutStickies_DLL
             {
                 if (item_vec != null)
                 {
-                    ((IDisposable)item_vec).Dispose();
+                    item_vec.Dispose();
                 }
             }
         }
@@ -272,20 +272,20 @@ namespace OutStickies_DLL
                 FileTreeIterator last = file_list.end();
                 if (found.equal_to(ref last)) 
                 {
-                    FILE_LIST m_hFile = new FILE_LIST();
-                    m_hFile.m_hExtName = sArr[sArr.Length - 1];
+                    FILE_LIST hFile = new FILE_LIST();
+                    hFile.m_hExtName = sArr[sArr.Length - 1];
 
 
-                    FileItemList m_hItem_Vec = new FileItemList();
-                    m_hFile.m_hItemList = m_hItem_Vec;
-                    m_hItem_Vec.insert_n(m_hItem_Vec.size(), 1, item);
+                    FileItemList hItem_Vec = new FileItemList();
+                    hFile.m_hItemList = hItem_Vec;
+                    hItem_Vec.insert_n(hItem_Vec.size(), 1, item);
                     GenericPair<FileTreeIterator, bool> result = null;
-                    file_list.insert(ref result, FileMap.make_value(sArr[sArr.Length - 1], m_hFile));
+                    file_list.insert(ref result, FileMap.make_value(sArr[sArr.Length - 1], hFile));
                 }
                 else
                 {
-                    FileItemList m_hItem_Vec = found._Mynode._Value.second.m_hItemList;
-                    m_hItem_Vec.insert_n(m_hItem_Vec.size(), 1, item);
+                    FileItemList hItem_Vec = found._Mynode._Value.second.m_hItemList;
+                    hItem_Vec.insert_n(hItem_Vec.size(), 1, item);
                 }
             }
         }
@@ -323,17 +323,16 @@ namespace OutStickies_DLL
             ListViewItemEx item = (ListViewItemEx)e.Item;
             CommentGraphic.Draw(e.Graphics, item, m_hCommentOption);
 
-            ListViewItemEx itemex = (ListViewItemEx)e.Item;
             IntPtr hWnd = m_hListView.Handle;
             // Gets the native large-icon image list from the control so the image can be drawn
             // with its overlay index.
             IntPtr hImageList = NativeMethods.SendMessage(hWnd, NativeMethods.LVM_GETIMAGELIST, (IntPtr)NativeMethods.LVSIL_NORMAL, IntPtr.Zero);
             Rectangle rc = e.Bounds;
-            IntPtr hdc2 = e.Graphics.GetHdc();
+            IntPtr hdc = e.Graphics.GetHdc();
             // The overlay index goes in bits 8 and up of the draw style, next to the transparency
             // flag.
-            NativeMethods.ImageList_Draw(hImageList, itemex.ImageIndex, hdc2, rc.Left, rc.Top, (uint)(itemex.overlayIndex << 8 | NativeMethods.ILD_TRANSPARENT));
-            e.Graphics.ReleaseHdc(hdc2);
+            NativeMethods.ImageList_Draw(hImageList, item.ImageIndex, hdc, rc.Left, rc.Top, (uint)(item.overlayIndex << 8 | NativeMethods.ILD_TRANSPARENT));
+            e.Graphics.ReleaseHdc(hdc);
         }
 
         // ダブルクリック処理
@@ -346,12 +345,9 @@ namespace OutStickies_DLL
                 // the shell to open.
                 if ((item.m_Attributes & NativeMethods.SFGAO_FOLDER) != 0)
                 {
-                    CommentOption hCommentOption = m_hCommentOption;
-                    Error hError = m_hError;
-
                     SetHistry(item);
                     ChangeFolderName(item);
-                    StartThread(item, hCommentOption, hError);
+                    StartThread(item, m_hCommentOption, m_hError);
 
                 }
                 else
