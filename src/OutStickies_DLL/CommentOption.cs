@@ -52,15 +52,15 @@ namespace OutStickies_DLL
         /// True from Dispose(), false from a finalizer; both paths end in Release, which nulls each
         /// field so a second call does nothing.
         /// </summary>
-        protected virtual void Dispose(bool A_0)
+        protected virtual void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
-                this.__dispose();
+                this.DisposeManaged();
             }
             else
             {
-                this.__finalize();
+                this.FinalizeUnmanaged();
             }
         }
         public void Dispose()
@@ -78,11 +78,11 @@ namespace OutStickies_DLL
             m_hDefaultCommentColor = null;
             m_hDefaultCommentBrush = null;
         }
-        private void __dispose()
+        private void DisposeManaged()
         {
             Release();
         }
-        private void __finalize()
+        private void FinalizeUnmanaged()
         {
             Release();
         }
@@ -305,13 +305,13 @@ namespace OutStickies_DLL
             }
             if (null != m_hHeaderList)
             {
-                ((IDisposable)m_hHeaderList).Dispose();
+                m_hHeaderList.Dispose();
 
                 m_hHeaderList = null;
             }
             if (null != m_hExeList)
             {
-                ((IDisposable)m_hExeList).Dispose();
+                m_hExeList.Dispose();
 
                 m_hExeList = null;
             }
@@ -328,7 +328,7 @@ namespace OutStickies_DLL
             }
             if (null != m_hDefaultCommentBrush)
             {
-                ((IDisposable)m_hDefaultCommentBrush).Dispose();
+                m_hDefaultCommentBrush.Dispose();
 
                 m_hDefaultCommentBrush = null;
             }

@@ -1,5 +1,4 @@
 using System;
-using Microsoft.VisualBasic;
 using System.Windows.Forms;
 namespace OutStickies_DLL
 {
@@ -37,12 +36,12 @@ namespace OutStickies_DLL
 			Init(null, null);
 		}
 
-		public unsafe void Init(_ITEMIDLIST* isIdListAll, _ITEMIDLIST* pIdList)
+		public unsafe void Init(_ITEMIDLIST* pIdListAll, _ITEMIDLIST* pIdList)
 		{
 			isOpenFolder = false;
-			m_pIdListAll = isIdListAll;
+			m_pIdListAll = pIdListAll;
 			m_pIdList = pIdList;
-			string hFilePath = OutStickiesFiler.CreateFilePath(isIdListAll);
+			string hFilePath = OutStickiesFiler.CreateFilePath(pIdListAll);
 			m_hFilePath = hFilePath;
 			Name = hFilePath;
 		}

@@ -129,13 +129,13 @@ public unsafe partial class TreeView : IDisposable
 		// first null character.
 		char* szPath = (char*)Marshal.AllocHGlobal(131070);
 		SHGetPathFromIDListW(pidl, szPath);	//絶対パスに変換
-		String szPath2 = new String(szPath);
+		String hPath = new String(szPath);
 		Marshal.FreeHGlobal((IntPtr)szPath);
 
 	  TreeNode[] nodes;
 	  // Nodes are found by their Name, which SetTreeNode sets to the full file path, so the search
 	  // covers the whole tree.
-	  nodes = m_hTreeView.Nodes.Find(szPath2, true);
+	  nodes = m_hTreeView.Nodes.Find(hPath, true);
 	  if( 0 < nodes.Length )
 	  {
 		 //pathが一致し、ILIsEqualでも一致した場合構成を更新

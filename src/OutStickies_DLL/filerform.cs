@@ -1,4 +1,3 @@
-using Microsoft.VisualBasic;
 using System.Windows.Forms;
 namespace OutStickies_DLL
 {
@@ -15,8 +14,7 @@ namespace OutStickies_DLL
 			bool initialized = false;
 			try
 			{
-				var argm_hFiler = new OutStickiesFiler();
-				m_hFiler = argm_hFiler;
+				m_hFiler = new OutStickiesFiler();
 
 				m_hFiler.SetChangeNotify(this);
 

@@ -8,7 +8,7 @@ namespace cliext
         public ExeList()
         {
         }
-        public ExeList(ExeList right) : base((cliext.impl.PgPairMap)right)
+        public ExeList(ExeList right) : base(right)
         {
         }
 

@@ -13,7 +13,7 @@ namespace cliext.impl
         public PgDictionary()
         {
         }
-        public PgDictionary(PgDictionary right) : base((PgMapBase)right)
+        public PgDictionary(PgDictionary right) : base(right)
         {
         }
 

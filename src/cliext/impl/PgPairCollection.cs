@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.VisualC.StlClr;
-using Microsoft.VisualC.StlClr.Generic;
 using OutStickies_DLL;
 
 namespace cliext.impl
@@ -14,7 +13,7 @@ namespace cliext.impl
         public PgPairCollection()
         {
         }
-        public PgPairCollection(PgPairCollection right) : base((PgDictionary)right)
+        public PgPairCollection(PgPairCollection right) : base(right)
         {
         }
 
@@ -44,7 +43,7 @@ namespace cliext.impl
 
         IEnumerator<GenericPair<string, OutStickiesPG>> IEnumerable<GenericPair<string, OutStickiesPG>>.GetEnumerator()
         {
-            return new TreeEnumerator<string, GenericPair<string, OutStickiesPG>>((INode<GenericPair<string, OutStickiesPG>>)_Myhead._Left);
+            return new TreeEnumerator<string, GenericPair<string, OutStickiesPG>>(_Myhead._Left);
         }
 
         /// <summary>

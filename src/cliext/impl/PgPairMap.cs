@@ -8,7 +8,7 @@ namespace cliext.impl
         public PgPairMap()
         {
         }
-        public PgPairMap(PgPairMap right) : base((PgPairCollection)right)
+        public PgPairMap(PgPairMap right) : base(right)
         {
         }
 
